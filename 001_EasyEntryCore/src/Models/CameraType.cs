@@ -1,0 +1,9 @@
+namespace EasyEntry.Core.Models
+{
+	public enum CameraType
+	{
+		Back,
+		Front,
+		Unspecified
+	}
+}

@@ -1,0 +1,7 @@
+namespace EasyEntry.Core.Services
+{
+	public interface IMediaService
+	{
+		void PlaySound(string name);
+	}
+}

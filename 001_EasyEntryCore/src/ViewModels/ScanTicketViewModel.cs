@@ -1,0 +1,28 @@
+using MvvmCross.Core.ViewModels;
+using MvvmCross.Platform;
+using EvlaNex.Api.Ticket;
+
+namespace EasyEntry.Core.ViewModels
+{
+    public class ScanTicketViewModel : BaseViewModel
+    {
+        public TicketValidation TicketValidation { get; private set; }
+
+        public void Init()
+        {
+           Readbarcode();
+        }
+
+        private async void Readbarcode()
+        {
+            Mvx.Trace("Readbarcode in VM started");
+            var barcodeReaderService = Mvx.Resolve<IBarcodeReaderService>();
+            var barcode = await barcodeReaderService.ReadBarcodeAsync();
+
+            if (string.IsNullOrWhiteSpace(barcode))
+                return;
+
+            ShowViewModel<TicketValidationViewModel>(new { barcode = barcode });
+        }
+    }
+}

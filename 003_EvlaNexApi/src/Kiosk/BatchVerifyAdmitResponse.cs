@@ -1,0 +1,9 @@
+namespace EvlaNex.Api.Kiosk
+{
+	public class BatchVerifyAdmitResponse : ApiResponse
+	{
+		public int TourPassId { get; set; }
+
+		public string TourPassPrintUrl { get; set; }
+	}
+}

@@ -1,0 +1,8 @@
+namespace EvlaNex.Api.Kiosk
+{
+	public enum EventTileSize
+	{
+		Tall,
+		Large
+	}
+}

@@ -1,0 +1,7 @@
+namespace EvlaNex.Api.Kiosk
+{
+	public class GetTourGroupsByStatusResponse : ApiResponse
+	{
+		public TourGroup[] TourGroups { get; set; }
+	}
+}

@@ -1,0 +1,9 @@
+namespace EvlaNex.Api.Kiosk
+{
+	public enum TourGroupStatus
+	{
+		Pending,
+		ReadyForDeparture,
+		Departed
+	}
+}
