@@ -12,7 +12,7 @@ namespace EvlaNex.Api
 {
 	public abstract class BaseApiClient
 	{
-		public static readonly string ProductionSite = "https://developerapi.ticketing.example";
+		public static readonly string ProductionSite = Environment.GetEnvironmentVariable("EVLANEX_API_SITE") ?? "https://developerapi.ticketing.example";
 		public static readonly string TestingSite = "https://developerapi-testing.ticketing.example";
 
 		protected readonly Uri BaseUrl;
