@@ -1,6 +1,7 @@
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
 using EvlaNex.Api.Ticket;
+using EasyEntry.Core.Services;
 
 namespace EasyEntry.Core.ViewModels
 {

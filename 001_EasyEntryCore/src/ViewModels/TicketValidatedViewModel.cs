@@ -3,6 +3,7 @@ using MvvmCross.Platform;
 using EvlaNex.Api.Ticket;
 using System;
 using System.Threading;
+using System.Threading.Tasks;
 
 namespace EasyEntry.Core.ViewModels
 {

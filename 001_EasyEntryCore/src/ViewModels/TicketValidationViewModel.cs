@@ -73,15 +73,15 @@ namespace EasyEntry.Core.ViewModels
             switch (TicketValidation.ResponseStatus)
             {
                 case TicketValidationStatus.Success:
-                case TicketValidationStatus.SuccessConfirmed:
-                case TicketValidationStatus.SuccessFuture:
-                case TicketValidationStatus.ExpiredConfirmed:
+                case TicketValidationStatus.CheckID:
+                case TicketValidationStatus.PaymentDue:
+                case TicketValidationStatus.PaymentDueAndCheckId:
                     PlaySuccessSound();
                     break;
-                case TicketValidationStatus.NotConfirmed:
-                case TicketValidationStatus.WrongSite:
-                case TicketValidationStatus.AlreadyUsed:
-                    PlaySuccessSound();
+                case TicketValidationStatus.Expired:
+                case TicketValidationStatus.AlreadyAdmitted:
+                case TicketValidationStatus.NotFound:
+                    PlayErrorSound();
                     break;
                 default:
                     Mvx.TaggedError("EasyEntry", "Unexpected response status:{0}", TicketValidation.ResponseStatus);
