@@ -24,27 +24,27 @@ namespace EasyEntry.Droid.Converters
     {
       switch ((EvlaNex.Api.Ticket.TicketValidationStatus)value)
       {
-        case EvlaNex.Api.Ticket.TicketValidationStatus.Valid:
+        case EvlaNex.Api.Ticket.TicketValidationStatus.Success:
           return Resource.Drawable.valid;
 
-        case EvlaNex.Api.Ticket.TicketValidationStatus.WrongEvent:
+        case EvlaNex.Api.Ticket.TicketValidationStatus.CheckID:
           return Resource.Drawable.wrongevent;
 
-        // Void shares the wrong-event icon, while the background converter groups it with
-        // WrongEvent and PreviouslyUsed.
-        case EvlaNex.Api.Ticket.TicketValidationStatus.Void:
+        // PaymentDueAndCheckId shares the wrong-event icon, while the background converter groups it
+        // with CheckID and AlreadyAdmitted.
+        case EvlaNex.Api.Ticket.TicketValidationStatus.PaymentDueAndCheckId:
           return Resource.Drawable.wrongevent;
 
-        case EvlaNex.Api.Ticket.TicketValidationStatus.PreviouslyUsed:
+        case EvlaNex.Api.Ticket.TicketValidationStatus.AlreadyAdmitted:
           return Resource.Drawable.previouslyused;
 
-        case EvlaNex.Api.Ticket.TicketValidationStatus.Transferred:
+        case EvlaNex.Api.Ticket.TicketValidationStatus.PaymentDue:
           return Resource.Drawable.transferred;
 
-        case EvlaNex.Api.Ticket.TicketValidationStatus.InvalidTicket:
+        case EvlaNex.Api.Ticket.TicketValidationStatus.NotFound:
           return Resource.Drawable.invalid;
 
-        case EvlaNex.Api.Ticket.TicketValidationStatus.Unknown:
+        case EvlaNex.Api.Ticket.TicketValidationStatus.Expired:
           return Resource.Drawable.unknown;
 
         // Reached only for enum values not listed above, for example a status added to the enum
@@ -79,22 +79,22 @@ namespace EasyEntry.Droid.Converters
 
       switch ((EvlaNex.Api.Ticket.TicketValidationStatus)value)
       {
-        case EvlaNex.Api.Ticket.TicketValidationStatus.Valid:
+        case EvlaNex.Api.Ticket.TicketValidationStatus.Success:
           idColor = Resource.Color.status_valid;
           break;
 
         // These statuses fall through to one shared colour.
-        case EvlaNex.Api.Ticket.TicketValidationStatus.WrongEvent:
-        case EvlaNex.Api.Ticket.TicketValidationStatus.Void:
-        case EvlaNex.Api.Ticket.TicketValidationStatus.PreviouslyUsed:
+        case EvlaNex.Api.Ticket.TicketValidationStatus.CheckID:
+        case EvlaNex.Api.Ticket.TicketValidationStatus.PaymentDueAndCheckId:
+        case EvlaNex.Api.Ticket.TicketValidationStatus.AlreadyAdmitted:
           idColor = Resource.Color.status_questionable;
           break;
 
-        case EvlaNex.Api.Ticket.TicketValidationStatus.Transferred:
+        case EvlaNex.Api.Ticket.TicketValidationStatus.PaymentDue:
         // This group is the same one that ValidationMsgViewParser.GetTextColor draws in black
         // text, so the message stays readable on this background.
-        case EvlaNex.Api.Ticket.TicketValidationStatus.InvalidTicket:
-        case EvlaNex.Api.Ticket.TicketValidationStatus.Unknown:
+        case EvlaNex.Api.Ticket.TicketValidationStatus.NotFound:
+        case EvlaNex.Api.Ticket.TicketValidationStatus.Expired:
           idColor = Resource.Color.status_invalid;
           break;
 

@@ -5,7 +5,7 @@
  */
 namespace EasyEntry.Droid.Helpers
 {
-  using EvlaNex.Api;
+  using Ticket = EvlaNex.Api.Ticket;
 
   using System;
 
@@ -66,9 +66,9 @@ namespace EasyEntry.Droid.Helpers
     static string GetTextColor(Ticket.TicketValidationStatus status)
     {
       // Black for the statuses that get the invalid background colour, white for all the others.
-      return (status == Ticket.TicketValidationStatus.Transferred ||
-          status == Ticket.TicketValidationStatus.InvalidTicket ||
-          status == Ticket.TicketValidationStatus.Unknown) ? "black" : "white";
+      return (status == Ticket.TicketValidationStatus.PaymentDue ||
+          status == Ticket.TicketValidationStatus.NotFound ||
+          status == Ticket.TicketValidationStatus.Expired) ? "black" : "white";
     }
   }
 }

@@ -15,6 +15,8 @@ namespace EasyEntry.Droid.Views
 
   using Helpers;
 
+  using Services.BarcodeScanning;
+
   using MvvmCross.Binding.Droid.BindingContext;
   using MvvmCross.Droid.Support.V4;
   using MvvmCross.Platform;

@@ -12,7 +12,6 @@ using EasyEntry.Core.Services;
 using EasyEntry.Core.ViewModels;
 using EasyEntry.Droid.Helpers;
 using EasyEntry.Droid.ViewPresenters;
-using EasyEntry.Droid.Views.Dialogs;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Core.Views;
 using MvvmCross.Platform;
