@@ -166,7 +166,7 @@ namespace Android.Webkit
     internal override string Show()
     {
       var s = Regex.Replace(html, "<(head|style|script)[^>]*>.*?</\\1>", " ", RegexOptions.Singleline | RegexOptions.IgnoreCase);
-      return $" text={Device.Q(Regex.Replace(WebUtility.HtmlDecode(Regex.Replace(s, "<[^>]*>", " ")), "\\s+", " ").Trim())}" + Bg;
+      return $" text={Device.Q(Regex.Replace(WebUtility.HtmlDecode(Regex.Replace(s, "<[^>]*>", " ")), "\\s+", " ").Trim())}" + (Regex.Match(html, @"[\s;{]color:\s*([#\w]+)") is { Success: true } c ? " color=" + c.Groups[1].Value : "") + Bg;
     }
   }
 }
