@@ -33,7 +33,7 @@ namespace Android.App
     public Type ParentActivity { get; set; }
   }
   [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-  public class MetaDataAttribute : Attribute { public MetaDataAttribute(string name) { Name = name; } public string Name { get; } public string Value { get; set; } }
+  public class MetaDataAttribute : Attribute { public MetaDataAttribute(string name) { } public string Value { get; set; } }
   public class Application : Context { public static Context Context { get; } = new Application(); }
   public class Activity : Context
   {
@@ -43,39 +43,32 @@ namespace Android.App
     internal Menu Menu;
     internal ActionBar Bar;
     internal FragmentManager Fm;
-    ScreenOrientation ro = ScreenOrientation.Unspecified;
     public Activity() { Content = new FrameLayout(this) { Id = Resource.Id.Content }; }
     public Intent Intent { get; set; }
-    public bool IsFinishing { get; private set; }
+    bool finishing;
     public Window Window { get; } = new Window();
     public MenuInflater MenuInflater => new MenuInflater(this);
     public LayoutInflater LayoutInflater => new LayoutInflater(this);
     public View CurrentFocus => Device.Focus != null && Device.Focus.Root == Content ? Device.Focus : null;
-    public ScreenOrientation RequestedOrientation { get => ro; set { ro = value; Device.Orient(value); } }
+    public ScreenOrientation RequestedOrientation { set => Device.Orient(value); }
     protected virtual void OnCreate(Bundle savedInstanceState) { }
-    protected virtual void OnStart() { }
     protected virtual void OnResume() { }
-    protected virtual void OnPause() { }
-    protected virtual void OnStop() { }
     protected virtual void OnDestroy() { }
-    protected virtual void OnNewIntent(Intent intent) { }
     public virtual bool OnCreateOptionsMenu(IMenu menu) => true;
     public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
     public virtual void OnBackPressed() => Finish();
-    public virtual void SetContentView(int layoutResId) { Content.RemoveAllViews(); LayoutInflater.Inflate(layoutResId, Content, true); }
-    public void SetContentView(View view) { Content.RemoveAllViews(); Content.AddView(view); }
+    public virtual void SetContentView(int layoutResId) => LayoutInflater.Inflate(layoutResId, Content);
     public View FindViewById(int id) => Content.FindViewById(id);
     public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
     public bool RequestWindowFeature(WindowFeatures featureId) => true;
-    public void Finish() { if (IsFinishing) return; IsFinishing = true; Device.Post(() => Device.Finish(this)); }
-    internal void NewIntent(Intent i) => OnNewIntent(i);
+    public void Finish() { if (finishing) return; finishing = true; Device.Post(() => Device.Finish(this)); }
     internal void MoveTo(int t)
     {
       if (S < 1 && t >= 1) { OnCreate(null); S = 1; }
-      if (S < 2 && t >= 2) { Fm?.Exec(); Saved = false; OnStart(); S = 2; Fm?.Move(2); }
+      if (S < 2 && t >= 2) { Fm?.Exec(); Saved = false; S = 2; Fm?.Move(2); }
       if (S < 3 && t >= 3) { OnResume(); S = 3; Fm?.Move(3); if (Menu == null) { var m = new Menu(); if (OnCreateOptionsMenu(m)) Menu = m; } }
-      if (S > 2 && t < 3) { Fm?.Move(2); OnPause(); S = 2; }
-      if (S > 1 && t < 2) { Fm?.Move(1); Saved = true; OnStop(); S = 1; }
+      if (S > 2 && t < 3) { Fm?.Move(2); S = 2; }
+      if (S > 1 && t < 2) { Fm?.Move(1); Saved = true; S = 1; }
       if (S > 0 && t < 1) { Fm?.Move(0); OnDestroy(); S = 0; }
       Device.Dirty = true;
     }
@@ -83,11 +76,9 @@ namespace Android.App
   public class AlertDialog
   {
     internal string Title = "", Message = "", Button;
-    internal bool Cancelable = true;
     internal EventHandler<DialogClickEventArgs> OnOk;
-    public void Show() { Device.Dialog = this; Device.Print("dialog: " + (Title == "" ? "" : Title + ": ") + Device.Esc(Message)); }
-    public void Dismiss() { if (Device.Dialog == this) Device.Dialog = null; }
-    internal void Ok() { Dismiss(); OnOk?.Invoke(this, new DialogClickEventArgs(-1)); }
+    internal void Show() { Device.Dialog = this; Device.Print("dialog: " + (Title == "" ? "" : Title + ": ") + Device.Esc(Message)); }
+    internal void Ok() { Device.Dialog = null; OnOk?.Invoke(this, new DialogClickEventArgs()); }
     public class Builder
     {
       readonly AlertDialog d = new();
@@ -95,7 +86,6 @@ namespace Android.App
       public Builder SetTitle(string title) { d.Title = title ?? ""; return this; }
       public Builder SetMessage(string message) { d.Message = message ?? ""; return this; }
       public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { d.Button = text; d.OnOk = handler; return this; }
-      public Builder SetCancelable(bool cancelable) { d.Cancelable = cancelable; return this; }
       public AlertDialog Show() { d.Show(); return d; }
     }
   }
@@ -126,7 +116,7 @@ namespace Android.Content
     public Intent PutExtra(string name, string value) { extras[name] = value; return this; }
     public string GetStringExtra(string name) => extras.TryGetValue(name, out var v) ? v : null;
   }
-  public class DialogClickEventArgs : EventArgs { public DialogClickEventArgs(int which) { Which = which; } public int Which { get; } }
+  public class DialogClickEventArgs : EventArgs { }
   public interface ISharedPreferences { string GetString(string key, string defValue); ISharedPreferencesEditor Edit(); }
   public interface ISharedPreferencesEditor { ISharedPreferencesEditor PutString(string key, string value); bool Commit(); }
   class Prefs : ISharedPreferences, ISharedPreferencesEditor
@@ -137,15 +127,15 @@ namespace Android.Content
     Dictionary<string, string> Load() => File.Exists(file) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(file)) : new Dictionary<string, string>();
     public string GetString(string key, string defValue) => Load().TryGetValue(key, out var v) ? v : defValue;
     public ISharedPreferencesEditor Edit() => new Prefs(file);
-    public ISharedPreferencesEditor PutString(string key, string value) { lock (edits) edits[key] = value; return this; }
-    public bool Commit() { lock (edits) { var d = Load(); foreach (var e in edits) d[e.Key] = e.Value; edits.Clear(); File.WriteAllText(file, JsonSerializer.Serialize(d)); } return true; }
+    public ISharedPreferencesEditor PutString(string key, string value) { edits[key] = value; return this; }
+    public bool Commit() { var d = Load(); foreach (var e in edits) d[e.Key] = e.Value; edits.Clear(); File.WriteAllText(file, JsonSerializer.Serialize(d)); return true; }
   }
 }
 namespace Android.Content.PM
 {
   [Flags] public enum ConfigChanges { Keyboard = 0x10, Orientation = 0x80, ScreenSize = 0x400 }
-  public enum LaunchMode { Multiple, SingleTop, SingleTask }
-  public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1 }
+  public enum LaunchMode { Multiple, SingleTask }
+  public enum ScreenOrientation { Landscape, Portrait }
   public enum PackageInfoFlags { }
   public class PackageInfo { public string VersionName { get; internal set; } }
   public class PackageManager
@@ -156,7 +146,7 @@ namespace Android.Content.PM
 }
 namespace Android.Content.Res
 {
-  public enum Orientation { Undefined, Portrait, Landscape }
+  public enum Orientation { Portrait, Landscape }
   [Flags] public enum ScreenLayout { SizeNormal = 2, SizeLarge = 3, SizeXlarge = 4, SizeMask = 15 }
   public class Configuration
   {
@@ -166,13 +156,13 @@ namespace Android.Content.Res
   public class Resources
   {
     public Configuration Configuration { get; } = new Configuration();
-    public Android.Util.DisplayMetrics DisplayMetrics => new Android.Util.DisplayMetrics { WidthPixels = Device.W, HeightPixels = Device.H, Density = 1 };
+    public Android.Util.DisplayMetrics DisplayMetrics => new Android.Util.DisplayMetrics { WidthPixels = Device.W, HeightPixels = Device.H };
   }
 }
 namespace Android.Util
 {
   public interface IAttributeSet { string GetAttributeValue(string namespaceURI, string name); }
-  public class DisplayMetrics { public int WidthPixels, HeightPixels; public float Density; }
+  public class DisplayMetrics { public int WidthPixels, HeightPixels; }
 }
 namespace Android.Net
 {
@@ -219,35 +209,26 @@ namespace Android.Support.V4.App
   {
     internal int S, Cid;
     internal FragmentManager Fm, Child;
-    public string Tag { get; internal set; }
     public View View { get; private set; }
     public FragmentActivity Activity => Fm?.Act;
     public Context Context => Activity;
-    public FragmentManager FragmentManager => Fm;
     public FragmentManager ChildFragmentManager => Child ??= new FragmentManager { Act = Activity, Parent = this };
-    public virtual void OnCreate(Bundle savedInstanceState) { }
     public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
     public virtual void OnViewCreated(View view, Bundle savedInstanceState) { }
     public virtual void OnStart() { }
-    public virtual void OnResume() { }
-    public virtual void OnPause() { }
     public virtual void OnStop() { }
-    public virtual void OnDestroyView() { }
-    public virtual void OnDestroy() { }
     internal void MoveTo(int t)
     {
       if (S < 1 && t >= 1)
       {
-        OnCreate(null); S = 1;
+        S = 1;
         var box = (ViewGroup)(Fm.Parent == null ? Activity.FindViewById(Cid) : Fm.Parent.View.FindViewById(Cid));
         View = OnCreateView(Activity.LayoutInflater, box, null);
         if (View != null) { box.AddView(View); OnViewCreated(View, null); }
       }
       if (S < 2 && t >= 2) { Child?.Exec(); OnStart(); S = 2; Child?.Move(2); }
-      if (S < 3 && t >= 3) { OnResume(); S = 3; Child?.Move(3); }
-      if (S > 2 && t < 3) { Child?.Move(2); OnPause(); S = 2; }
       if (S > 1 && t < 2) { Child?.Move(1); OnStop(); S = 1; }
-      if (S > 0 && t < 1) { Child?.Move(0); OnDestroyView(); (View?.Parent as ViewGroup)?.RemoveView(View); View = null; OnDestroy(); S = 0; }
+      if (S > 0 && t < 1) { Child?.Move(0); (View?.Parent as ViewGroup)?.RemoveView(View); View = null; S = 0; }
       Device.Dirty = true;
     }
   }
@@ -268,7 +249,7 @@ namespace Android.Support.V4.App
     }
     internal void Exec() { while (pending.Count > 0) { var a = pending[0]; pending.RemoveAt(0); a(); } }
     internal void Move(int s) { Exec(); foreach (var f in list.ToList()) f.MoveTo(s); }
-    internal void Add(int id, Fragment f, string tag) { f.Fm = this; f.Cid = id; f.Tag = tag; list.Add(f); f.MoveTo(State); }
+    internal void Add(int id, Fragment f) { f.Fm = this; f.Cid = id; list.Add(f); f.MoveTo(State); }
   }
   public class FragmentTransaction
   {
@@ -277,7 +258,7 @@ namespace Android.Support.V4.App
     internal FragmentTransaction(FragmentManager m) { this.m = m; }
     public FragmentTransaction Replace(int containerViewId, Fragment fragment, string tag = null)
     {
-      ops.Add(() => { foreach (var f in m.Fragments.Where(f => f.Cid == containerViewId).ToList()) { f.MoveTo(0); m.Fragments.Remove(f); } m.Add(containerViewId, fragment, tag); });
+      ops.Add(() => { foreach (var f in m.Fragments.Where(f => f.Cid == containerViewId).ToList()) { f.MoveTo(0); m.Fragments.Remove(f); } m.Add(containerViewId, fragment); });
       return this;
     }
     public int Commit() { m.Commit(ops); return 0; }

@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text.RegularExpressions;
 using System.Threading;
 using System.Xml.Linq;
 using Android.App;
@@ -23,7 +22,6 @@ public static class Resource { public static class Id { public const int Content
 class LoopContext : SynchronizationContext
 {
   public override void Post(SendOrPostCallback d, object state) => Device.Post(() => d(state));
-  public override SynchronizationContext CreateCopy() => this;
 }
 public static class Device
 {
@@ -40,11 +38,9 @@ public static class Device
   static readonly Queue<Action> q = new();
   static readonly Dictionary<(string, string), int> ids = new();
   static readonly Dictionary<(string, int), string> names = new();
-  static Thread loop;
   static bool busy;
   static long last;
   static int http;
-  static ActivityListener net;
   static TextWriter so;
   static long Now => Environment.TickCount64;
 
@@ -60,19 +56,16 @@ public static class Device
     foreach (var n in app.GetTypes().First(t => t.Name == "Resource" && !t.IsNested).GetNestedTypes())
       foreach (var f in n.GetFields())
         if (f.GetValue(null) is int v) Reg(n.Name, f.Name, v);
-    Reg("Id", "content", Resource.Id.Content); Reg("Id", "home", Resource.Id.Home);
     // Awaits on HTTP requests are waited for before a command counts as done.
-    net = new ActivityListener
+    ActivitySource.AddActivityListener(new ActivityListener
     {
       ShouldListenTo = s => s.Name == "System.Net.Http",
       Sample = (ref ActivityCreationOptions<ActivityContext> o) => ActivitySamplingResult.AllData,
       ActivityStarted = a => Net(1),
       ActivityStopped = a => Net(-1)
-    };
-    ActivitySource.AddActivityListener(net);
+    });
     AppDomain.CurrentDomain.UnhandledException += (s, e) => Crash((Exception)e.ExceptionObject);
-    loop = new Thread(Loop) { IsBackground = true };
-    loop.Start();
+    new Thread(Loop) { IsBackground = true }.Start();
     var main = app.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
     Post(() => Launch(new Intent(Application.Context, main)));
     for (var end = Now + 10000; Now < end && (Top == null || Top.GetType() == main) && !Closed;) Settle();
@@ -131,7 +124,6 @@ public static class Device
     top?.MoveTo(2);
     if (old != null)
     {
-      old.NewIntent(it);
       old.MoveTo(3);
       foreach (var a in Stack.Skip(Stack.IndexOf(old) + 1).Reverse().ToList()) Kill(a);
       return;
@@ -163,17 +155,9 @@ public static class Device
   }
   internal static Stream Res(string name) => App.GetManifestResourceStream(name) ?? throw new FileNotFoundException("no resource " + name);
   internal static XElement Xml(string cat, int id) => XDocument.Load(Res($"Resources/{cat.ToLower()}/{Name(cat, id)}.{(cat == "Layout" ? "axml" : "xml")}")).Root;
-  internal static string Name(string cat, int id) => names.TryGetValue((cat, id), out var n) ? n : id == 0 ? "-" : "0x" + id.ToString("x");
-  internal static int IdOf(string r)
-  {
-    var m = Regex.Match(r, @"^@\+?(?:android:)?(\w)(\w*)/(\w+)$").Groups;
-    var k = (m[1].Value.ToUpper() + m[2].Value, m[3].Value);
-    if (!ids.TryGetValue(k, out var v)) Reg(k.Item1, k.Item2, v = 0x7f7f0000 + ids.Count);
-    return v;
-  }
-  static string Value(string file, string name) => XDocument.Load(Res($"Resources/values/{file}.xml")).Root.Elements().FirstOrDefault(e => (string)e.Attribute("name") == name)?.Value;
-  internal static int Col(string s) => s.StartsWith("@color/") ? Col(Value("colors", s.Substring(7))) : (int)(Convert.ToUInt32(s.Substring(1), 16) | (s.Length == 7 ? 0xff000000 : 0));
-  internal static int Color(int id) => Col("@color/" + Name("Color", id));
+  internal static string Name(string cat, int id) => names.TryGetValue((cat, id), out var n) ? n : "-";
+  internal static int IdOf(string r) => ids[("Id", r.Substring(r.IndexOf('/') + 1))];
+  internal static int Color(int id) => (int)Convert.ToUInt32(XDocument.Load(Res("Resources/values/colors.xml")).Root.Elements().First(e => (string)e.Attribute("name") == Name("Color", id)).Value.Substring(1), 16);
   internal static string AndroidId
   {
     get
@@ -211,7 +195,7 @@ public static class Device
     {
       case "screen": Screen(); break;
       case "type": SetFocus(v); ((TextView)v).Text = p.Length > 1 ? p[1] : ""; break;
-      case "ime": ((TextView)v).Ime(Views.InputMethods.ImeAction.Done); break;
+      case "ime": ((TextView)v).Ime(); break;
       case "click": SetFocus(v); v.PerformClick(); break;
       case "pick":
         var ad = (v as Spinner)?.Adapter ?? (v as AutoCompleteTextView)?.Adapter;
@@ -224,13 +208,13 @@ public static class Device
         if (v == null) Print("error: nothing to touch"); else v.Toucher.OnTouch(v, new MotionEvent());
         break;
       case "menu":
-        var item = top.Menu?.FindItem(ids.TryGetValue(("Id", arg), out var mi) ? mi : -1);
+        var item = ids.TryGetValue(("Id", arg), out var mi) ? top.Menu?.Items.Find(i => i.ItemId == mi) : null;
         if (item == null) Print("error: no menu item " + arg); else top.OnOptionsItemSelected(item);
         break;
       case "home":
         if (top.Bar?.Up == true) top.OnOptionsItemSelected(new MenuItem { ItemId = Resource.Id.Home }); else Print("error: no up button");
         break;
-      case "back": if (Dialog == null) top.OnBackPressed(); else if (Dialog.Cancelable) Dialog.Dismiss(); break;
+      case "back": if (Dialog == null) top.OnBackPressed(); break;
       case "ok": if (Dialog == null) Print("error: no dialog"); else Dialog.Ok(); break;
       case "scan": if (Camera.Previewing == null) Print("error: no camera previewing"); else Camera.Previewing.See(arg); break;
       default: Print("error: unknown command " + cmd); break;

@@ -29,7 +29,7 @@ namespace Android.Graphics.Drawables
 }
 namespace Android.Text
 {
-  public class TextChangedEventArgs : EventArgs { public TextChangedEventArgs(IEnumerable<char> text) { Text = text; } public IEnumerable<char> Text { get; } }
+  public class TextChangedEventArgs : EventArgs { }
 }
 namespace Android.Views.InputMethods
 {
@@ -40,22 +40,18 @@ namespace Android.Views.InputMethods
 }
 namespace Android.Views
 {
-  public enum ViewStates { Visible = 0, Invisible = 4, Gone = 8 }
+  public enum ViewStates { Visible = 0, Gone = 8 }
   [Flags] public enum GravityFlags { CenterHorizontal = 1, CenterVertical = 16, Center = 17 }
-  public enum LayerType { None, Software }
+  public enum LayerType { Software = 1 }
   public enum WindowFeatures { CustomTitle = 7 }
   public enum MeasureSpecMode { Unspecified = 0, Exactly = 0x40000000, AtMost = int.MinValue }
   public class Window : IBinder { public void SetFeatureInt(WindowFeatures featureId, int value) { } }
   public class MotionEvent { }
   public interface IViewParent { }
   public interface IMenuItem { int ItemId { get; } }
-  public interface IMenu { IMenuItem FindItem(int id); }
+  public interface IMenu { }
   class MenuItem : IMenuItem { public int ItemId { get; set; } }
-  class Menu : IMenu
-  {
-    public readonly List<MenuItem> Items = new();
-    public IMenuItem FindItem(int id) => Items.FirstOrDefault(i => i.ItemId == id);
-  }
+  class Menu : IMenu { public readonly List<MenuItem> Items = new(); }
   public class MenuInflater
   {
     public MenuInflater(Context context) { }
@@ -76,38 +72,27 @@ namespace Android.Views
     public static Action<View, IAttributeSet> ViewInflated;
     readonly Context c;
     public LayoutInflater(Context context) { c = context; }
-    public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
-    public View Inflate(int resource, ViewGroup root, bool attachToRoot)
+    public View Inflate(int resource, ViewGroup root)
     {
       var v = Make(Device.Xml("Layout", resource));
-      if (root == null || !attachToRoot) return v;
-      root.AddView(v);
-      return root;
+      root?.AddView(v);
+      return root ?? v;
     }
     View Make(XElement e)
     {
       var n = e.Name.LocalName;
-      var t = n.Contains('.') ? AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(n, false, true)).FirstOrDefault(x => x != null)
-        : new[] { "Widget", "Views", "Webkit" }.Select(s => typeof(View).Assembly.GetType("Android." + s + "." + n)).FirstOrDefault(x => x != null);
-      if (t == null) throw new InvalidOperationException("no view class " + n);
+      var t = n.Contains('.') ? Device.App.GetType(n, false, true) : typeof(View).Assembly.GetType("Android.Widget." + n) ?? typeof(View).Assembly.GetType("Android.Webkit." + n);
       var at = new Attrs(e);
       var k = t.GetConstructor(new[] { typeof(Context), typeof(IAttributeSet) });
       var v = (View)(k != null ? k.Invoke(new object[] { c, at }) : Activator.CreateInstance(t, c));
       string A(string name) => at.GetAttributeValue(Device.NsA, name);
       if (A("id") is string id) v.Id = Device.IdOf(id);
-      if (v is TextView tv) { tv.Text = A("text"); tv.Hint = A("hint") ?? ""; }
-      if (v is CompoundButton cb && A("checked") == "true") cb.Checked = true;
-      if (v is LinearLayout ll && A("orientation") == "vertical") ll.Orientation = Android.Widget.Orientation.Vertical;
-      if (v is ImageView iv && A("src") is string src) iv.SetImageResource(Device.IdOf(src));
-      if (A("background") is string bg) v.SetBackgroundColor(new Color(Device.Col(bg)));
-      if (A("enabled") == "false") v.Enabled = false;
-      v.Visibility = A("visibility") == "gone" ? ViewStates.Gone : A("visibility") == "invisible" ? ViewStates.Invisible : ViewStates.Visible;
       v.LayoutParameters = new ViewGroup.LayoutParams(Dim(A("layout_width")), Dim(A("layout_height")));
       foreach (var ce in e.Elements()) ((ViewGroup)v).AddView(Make(ce));
       ViewInflated?.Invoke(v, at);
       return v;
     }
-    static int Dim(string s) => s == null || s.EndsWith("_parent") ? -1 : s == "wrap_content" ? -2 : int.Parse(System.Text.RegularExpressions.Regex.Match(s, @"\d+").Value);
+    static int Dim(string s) => s == "wrap_content" ? -2 : -1;
   }
   public class View : Java.Lang.Object
   {
@@ -119,12 +104,11 @@ namespace Android.Views
     public Resources Resources => Context.Resources;
     public int Id { get; set; }
     public object Tag { get; set; }
-    public bool Enabled { get; set; } = true;
     public ViewStates Visibility { get => vis; set { vis = value; Device.Dirty = true; } }
     public IViewParent Parent { get; internal set; }
     public Drawable Background { get; set; }
     public ViewGroup.LayoutParams LayoutParameters { get; set; }
-    public IBinder WindowToken => Root?.Context is Android.App.Activity a ? a.Window : null;
+    public IBinder WindowToken => (Context as Android.App.Activity)?.Window;
     public int MeasuredWidth { get; private set; }
     public int MeasuredHeight { get; private set; }
     public int Left, Top, Right, Bottom;
@@ -141,7 +125,7 @@ namespace Android.Views
     public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
     public View FindViewWithTag(object tag) => Find(v => Equals(v.Tag, tag));
     internal virtual View Find(Func<View, bool> p) => p(this) ? this : null;
-    public bool PerformClick() { if (!Enabled) return false; Toggle(); Click?.Invoke(this, EventArgs.Empty); return true; }
+    public bool PerformClick() { Toggle(); Click?.Invoke(this, EventArgs.Empty); return true; }
     internal virtual void Toggle() { }
     internal void Focus(bool f) => FocusChange?.Invoke(this, new FocusChangeEventArgs(f));
     public void Measure(int w, int h) => OnMeasure(w, h);
@@ -162,7 +146,7 @@ namespace Android.Views
     }
     protected virtual void OnLayout(bool changed, int left, int top, int right, int bottom) { }
     internal virtual string Show() => Id != 0 || Background != null ? Bg : null;
-    internal string Bg => (Background is ColorDrawable d ? $" bg=#{d.Color.ToArgb():X8}" : "") + (Enabled ? "" : " disabled") + (Device.Focus == this ? " focused" : "");
+    internal string Bg => (Background is ColorDrawable d ? $" bg=#{d.Color.ToArgb():X8}" : "") + (Device.Focus == this ? " focused" : "");
     internal string Bounds { get { int x = Left, y = Top; for (var p = Parent as View; p != null; p = p.Parent as View) { x += p.Left; y += p.Top; } return $" at={x},{y} size={Width}x{Height}"; } }
     public interface IOnTouchListener { bool OnTouch(View v, MotionEvent e); }
     public class FocusChangeEventArgs : EventArgs { public FocusChangeEventArgs(bool hasFocus) { HasFocus = hasFocus; } public bool HasFocus { get; } }
@@ -192,7 +176,6 @@ namespace Android.Views
       kids.Add(child); child.Parent = this; Device.Dirty = true;
     }
     public void RemoveView(View view) { if (kids.Remove(view)) { view.Parent = null; Device.Dirty = true; } }
-    public void RemoveAllViews() { foreach (var k in kids.ToList()) RemoveView(k); }
     internal override View Find(Func<View, bool> p) => base.Find(p) ?? kids.Select(k => k.Find(p)).FirstOrDefault(v => v != null);
     protected abstract override void OnLayout(bool changed, int l, int t, int r, int b);
     internal override string Show() => Id != 0 ? Bg + Bounds : base.Show();
@@ -206,10 +189,9 @@ namespace Android.Views
     }
     public class LayoutParams
     {
-      public const int MatchParent = -1, WrapContent = -2;
       public LayoutParams(int width, int height) { Width = width; Height = height; }
-      public int Width { get; set; }
-      public int Height { get; set; }
+      public int Width { get; }
+      public int Height { get; }
     }
   }
 }

@@ -12,18 +12,16 @@ using Android.Views.InputMethods;
 
 namespace Android.Widget
 {
-  public enum Orientation { Horizontal, Vertical }
   public class TextView : View
   {
     string text = "";
     public TextView(Context c) : base(c) { }
-    public string Hint { get; set; } = "";
-    public string Text { get => text; set { text = value ?? ""; TextChanged?.Invoke(this, new TextChangedEventArgs(text)); } }
+    public string Text { get => text; set { text = value ?? ""; TextChanged?.Invoke(this, new TextChangedEventArgs()); } }
     public event EventHandler<TextChangedEventArgs> TextChanged;
     public event EventHandler<EditorActionEventArgs> EditorAction;
-    internal void Ime(ImeAction a) => EditorAction?.Invoke(this, new EditorActionEventArgs(a));
+    internal void Ime() => EditorAction?.Invoke(this, new EditorActionEventArgs(ImeAction.Done));
     internal override int Want => 48;
-    internal override string Show() => $" text={Device.Q(Text)}" + (Hint != "" ? $" hint={Device.Q(Hint)}" : "") + Bg;
+    internal override string Show() => $" text={Device.Q(Text)}" + Bg;
     public class EditorActionEventArgs : EventArgs { public EditorActionEventArgs(ImeAction actionId) { ActionId = actionId; } public ImeAction ActionId { get; } }
   }
   public class EditText : TextView { public EditText(Context c) : base(c) { } }
@@ -32,17 +30,17 @@ namespace Android.Widget
   {
     bool on;
     public CompoundButton(Context c) : base(c) { }
-    public bool Checked { get => on; set { if (on == value) return; on = value; CheckedChange?.Invoke(this, new CheckedChangeEventArgs(value)); } }
+    public bool Checked { get => on; set { if (on == value) return; on = value; CheckedChange?.Invoke(this, new CheckedChangeEventArgs()); } }
     public event EventHandler<CheckedChangeEventArgs> CheckedChange;
     internal override void Toggle() => Checked = !Checked;
     internal override string Show() => base.Show() + (Checked ? " checked" : " unchecked");
-    public class CheckedChangeEventArgs : EventArgs { public CheckedChangeEventArgs(bool isChecked) { IsChecked = isChecked; } public bool IsChecked { get; } }
+    public class CheckedChangeEventArgs : EventArgs { }
   }
   public class CheckBox : CompoundButton { public CheckBox(Context c) : base(c) { } }
   public class AutoCompleteTextView : EditText
   {
     public AutoCompleteTextView(Context c) : base(c) { }
-    public BaseAdapter Adapter { get; set; }
+    public ArrayAdapter Adapter { get; set; }
     internal override string Show() => base.Show() + (Device.Focus == this && Adapter?.Count > 0 ? " suggestions=" + Adapter.List : "");
   }
   public class AdapterView : View
@@ -52,9 +50,9 @@ namespace Android.Widget
   }
   public class Spinner : AdapterView
   {
-    BaseAdapter a;
+    ArrayAdapter a;
     public Spinner(Context c) : base(c) { }
-    public BaseAdapter Adapter { get => a; set { a = value; SelectedItemPosition = a?.Count > 0 ? 0 : -1; } }
+    public ArrayAdapter Adapter { get => a; set { a = value; SelectedItemPosition = a?.Count > 0 ? 0 : -1; } }
     public int SelectedItemPosition { get; private set; } = -1;
     public event EventHandler<ItemSelectedEventArgs> ItemSelected;
     public void SetSelection(int position) { if (position != SelectedItemPosition) ItemSelected?.Invoke(this, new ItemSelectedEventArgs(SelectedItemPosition = position)); }
@@ -99,55 +97,41 @@ namespace Android.Widget
     public new class LayoutParams : ViewGroup.LayoutParams
     {
       public LayoutParams(int width, int height, GravityFlags gravity) : base(width, height) { Gravity = gravity; }
-      public GravityFlags Gravity { get; set; }
+      public GravityFlags Gravity { get; }
     }
   }
   public class ScrollView : FrameLayout { public ScrollView(Context c) : base(c) { } }
   public class LinearLayout : ViewGroup
   {
     public LinearLayout(Context c) : base(c) { }
-    public Orientation Orientation { get; set; }
-    bool V => Orientation == Orientation.Vertical;
     protected override void OnMeasure(int w, int h)
     {
-      int main = V ? h : w, cross = V ? w : h, used = 0, max = 0;
-      var mm = MeasureSpec.GetMode(main);
+      int used = 0, max = 0;
+      var mm = MeasureSpec.GetMode(h);
       foreach (var c in Shown)
       {
-        var lp = c.LayoutParameters;
-        int ms = GetChildMeasureSpec(MeasureSpec.MakeMeasureSpec(Math.Max(0, MeasureSpec.GetSize(main) - used), mm == MeasureSpecMode.Exactly ? MeasureSpecMode.AtMost : mm), 0, V ? lp.Height : lp.Width);
-        int cs = GetChildMeasureSpec(cross, 0, V ? lp.Width : lp.Height);
-        if (V) c.Measure(cs, ms); else c.Measure(ms, cs);
-        used += V ? c.MeasuredHeight : c.MeasuredWidth;
-        max = Math.Max(max, V ? c.MeasuredWidth : c.MeasuredHeight);
+        c.Measure(GetChildMeasureSpec(w, 0, c.LayoutParameters.Width), GetChildMeasureSpec(MeasureSpec.MakeMeasureSpec(Math.Max(0, MeasureSpec.GetSize(h) - used), mm == MeasureSpecMode.Exactly ? MeasureSpecMode.AtMost : mm), 0, c.LayoutParameters.Height));
+        used += c.MeasuredHeight;
+        max = Math.Max(max, c.MeasuredWidth);
       }
-      SetMeasuredDimension(Def(w, V ? max : used), Def(h, V ? used : max));
+      SetMeasuredDimension(Def(w, max), Def(h, used));
     }
     protected override void OnLayout(bool changed, int l, int t, int r, int b)
     {
       int p = 0;
-      foreach (var c in Shown)
-      {
-        if (V) c.Layout(0, p, c.MeasuredWidth, p += c.MeasuredHeight);
-        else c.Layout(p, 0, p += c.MeasuredWidth, c.MeasuredHeight);
-      }
+      foreach (var c in Shown) c.Layout(0, p, c.MeasuredWidth, p += c.MeasuredHeight);
     }
   }
-  public abstract class BaseAdapter
-  {
-    public abstract int Count { get; }
-    public abstract object GetItem(int position);
-    public virtual void NotifyDataSetChanged() { }
-    internal string List => "[" + string.Join("|", Enumerable.Range(0, Count).Select(GetItem)) + "]";
-  }
-  public class ArrayAdapter : BaseAdapter
+  public class ArrayAdapter
   {
     readonly List<object> items = new();
     string prefix;
     public ArrayAdapter(Context context, int textViewResourceId) { }
     List<object> Shown => string.IsNullOrEmpty(prefix) ? items : items.Where(i => (i + "").ToLowerInvariant().Split(' ').Prepend((i + "").ToLowerInvariant()).Any(w => w.StartsWith(prefix))).ToList();
-    public override int Count => Shown.Count;
-    public override object GetItem(int position) => Shown[position];
+    public int Count => Shown.Count;
+    public object GetItem(int position) => Shown[position];
+    public void NotifyDataSetChanged() { }
+    internal string List => "[" + string.Join("|", Shown) + "]";
     public void AddAll(ICollection collection) => items.AddRange(collection.Cast<object>());
     public void Clear() => items.Clear();
     public Filter Filter => new() { F = s => prefix = s?.ToLowerInvariant() };

@@ -9,7 +9,6 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using System.Windows.Input;
-using Android.App;
 using Android.Graphics;
 using Android.Support.V4.App;
 using Android.Views;
@@ -47,7 +46,7 @@ namespace MvvmCross.Binding.BindingContext
       var target = description.Substring(0, space);
       var parts = description.Substring(space + 1).Split(',').Select(p => p.Trim()).ToArray();
       var path = Regex.Matches(parts[0], @"\[([^\]]*)\]|[^.\[]+").Cast<Match>().ToList();
-      var converter = parts.Skip(1).Where(p => p.StartsWith("Converter=")).Select(p => p.Substring(10) + "Converter")
+      var converter = parts.Skip(1).Select(p => p.Substring(10) + "Converter")
         .Select(n => (IMvxValueConverter)Activator.CreateInstance(app.GetTypes().First(t => t.Name == n))).FirstOrDefault();
       object Get()
       {
@@ -60,10 +59,8 @@ namespace MvvmCross.Binding.BindingContext
       }
       void Set(object value)
       {
-        object o = vm;
-        foreach (var m in path.Take(path.Count - 1)) o = o?.GetType().GetProperty(m.Value).GetValue(o);
-        var p = o?.GetType().GetProperty(path.Last().Value);
-        if (p?.GetSetMethod() != null && !Equals(p.GetValue(o), value)) p.SetValue(o, value);
+        var p = vm.GetType().GetProperty(path[0].Value);
+        if (!Equals(p.GetValue(vm), value)) p.SetValue(vm, value);
       }
       List<object> Items() => spinnerItems.TryGetValue(v, out var l) ? l : new List<object>();
       Action update = null;
@@ -122,6 +119,6 @@ namespace MvvmCross.Binding.Droid.BindingContext
   public static class MvxBindingInflateExtensions
   {
     public static View BindingInflate(this IMvxView owner, int resourceId, ViewGroup viewGroup) =>
-      MvxBinder.Inflating(owner, () => ((owner as Fragment)?.Activity ?? (Activity)owner).LayoutInflater.Inflate(resourceId, viewGroup));
+      MvxBinder.Inflating(owner, () => ((Fragment)owner).Activity.LayoutInflater.Inflate(resourceId, viewGroup));
   }
 }

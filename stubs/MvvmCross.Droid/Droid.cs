@@ -38,7 +38,7 @@ namespace MvvmCross.Droid.Platform
     internal static Assembly App;
     protected MvxAndroidSetup(Context applicationContext) { App = GetType().Assembly; }
     protected abstract IMvxApplication CreateApp();
-    protected virtual MvxAndroidViewPresenter CreateViewPresenter() => new MvxAndroidViewPresenter();
+    protected abstract MvxAndroidViewPresenter CreateViewPresenter();
     protected virtual void InitializeFirstChance() { }
     protected virtual void InitializeLastChance() { }
     public void Initialize()
@@ -60,16 +60,12 @@ namespace MvvmCross.Droid.Views
 {
   public class MvxSplashScreenActivity : Activity
   {
-    static bool setUp;
     readonly int layout;
-    bool started;
     public MvxSplashScreenActivity(int resourceId) { layout = resourceId; }
     protected override void OnCreate(Bundle savedInstanceState)
     {
       base.OnCreate(savedInstanceState);
       SetContentView(layout);
-      if (setUp) return;
-      setUp = true;
       var setup = GetType().Assembly.GetTypes().First(t => !t.IsAbstract && typeof(MvxAndroidSetup).IsAssignableFrom(t));
       ((MvxAndroidSetup)Activator.CreateInstance(setup, ApplicationContext)).Initialize();
     }
@@ -77,8 +73,6 @@ namespace MvvmCross.Droid.Views
     {
       base.OnResume();
       MvxTopActivity.Current = this;
-      if (started) return;
-      started = true;
       Mvx.Resolve<IMvxAppStart>().Start();
     }
   }
@@ -91,7 +85,7 @@ namespace MvvmCross.Droid.Views
     {
       var name = request.ViewModelType.Name.Replace("Model", "");
       var type = MvxAndroidSetup.App.GetTypes().First(t => t.Name == name && typeof(Activity).IsAssignableFrom(t));
-      Context context = MvxTopActivity.Current ?? Application.Context;
+      var context = MvxTopActivity.Current;
       context.StartActivity(new Intent(context, type).PutExtra(Extra, Mvx.Resolve<IMvxJsonConverter>().SerializeObject(request)));
     }
     public virtual void Close(IMvxViewModel viewModel) => Activities.FirstOrDefault(a => a.ViewModel == viewModel)?.Finish();
@@ -108,10 +102,10 @@ namespace MvvmCross.Droid.Views
   }
   class MvxUserInteraction : IUserInteraction
   {
-    public Task AlertAsync(string message, string title = "", string okButton = "OK")
+    public Task AlertAsync(string message, string title, string okButton)
     {
       var done = new TaskCompletionSource<bool>();
-      new AlertDialog.Builder(MvxTopActivity.Current).SetTitle(title).SetMessage(message).SetCancelable(false)
+      new AlertDialog.Builder(MvxTopActivity.Current).SetTitle(title).SetMessage(message)
         .SetPositiveButton(okButton, (s, e) => done.TrySetResult(true)).Show();
       return done.Task;
     }
@@ -124,7 +118,7 @@ namespace MvvmCross.Droid.Views
       return new DeviceInfo
       {
         DeviceName = Build.Model, Manufacturer = Build.Manufacturer, DeviceType = "Android", SoftwareVersion = Build.VERSION.Release,
-        ScreenWidth = (int)(m.WidthPixels / m.Density), ScreenHeight = (int)(m.HeightPixels / m.Density),
+        ScreenWidth = m.WidthPixels, ScreenHeight = m.HeightPixels,
       };
     }
   }
@@ -137,9 +131,7 @@ namespace MvvmCross.Droid.Support.V7.AppCompat
     public object DataContext { get => ViewModel; set => ViewModel = (IMvxViewModel)value; }
     protected override void OnCreate(Bundle savedInstanceState)
     {
-      var json = Intent?.GetStringExtra(MvxAndroidViewPresenter.Extra);
-      if (ViewModel == null && json != null)
-        ViewModel = Mvx.Resolve<IMvxViewModelLoader>().LoadViewModel(Mvx.Resolve<IMvxJsonConverter>().DeserializeObject<MvxViewModelRequest>(json), null);
+      ViewModel = Mvx.Resolve<IMvxViewModelLoader>().LoadViewModel(Mvx.Resolve<IMvxJsonConverter>().DeserializeObject<MvxViewModelRequest>(Intent.GetStringExtra(MvxAndroidViewPresenter.Extra)), null);
       MvxAndroidViewPresenter.Activities.Add(this);
       base.OnCreate(savedInstanceState);
     }

@@ -27,18 +27,18 @@ namespace ZXing.Mobile
     Action<Result> callback;
     MobileBarcodeScanningOptions options;
     public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) =>
-      surface = new SurfaceView(Context) { LayoutParameters = new ViewGroup.LayoutParams(-1, -1) };
-    public void StartScanning(Action<Result> scanResultCallback, MobileBarcodeScanningOptions options = null)
+      surface = new SurfaceView(Context);
+    public void StartScanning(Action<Result> scanResultCallback, MobileBarcodeScanningOptions options)
     {
       callback = scanResultCallback;
-      this.options = options ?? MobileBarcodeScanningOptions.Default;
+      this.options = options;
       Open();
     }
     // Waits for the layout pass, since the resolution selector sizes the preview to its view.
     void Open()
     {
       if (camera != null || callback == null) return;
-      if (surface == null || surface.Width == 0) { new Handler(Looper.MainLooper).PostDelayed(Open, 50); return; }
+      if (surface.Width == 0) { new Handler(Looper.MainLooper).PostDelayed(Open, 50); return; }
       var facing = options.UseFrontCameraIfAvailable == true ? CameraFacing.Front : CameraFacing.Back;
       int id = 0;
       for (int i = Camera.NumberOfCameras - 1; i >= 0; i--)
@@ -49,8 +49,8 @@ namespace ZXing.Mobile
       }
       camera = Camera.Open(id);
       var p = camera.GetParameters();
-      var size = options.CameraResolutionSelector?.Invoke(p.SupportedPreviewSizes.Select(s => new CameraResolution { Width = s.Width, Height = s.Height }).ToList());
-      if (size != null) p.SetPreviewSize(size.Width, size.Height);
+      var size = options.CameraResolutionSelector(p.SupportedPreviewSizes.Select(s => new CameraResolution { Width = s.Width, Height = s.Height }).ToList());
+      p.SetPreviewSize(size.Width, size.Height);
       camera.SetParameters(p);
       camera.SetPreviewCallback(this);
       camera.StartPreview();
@@ -70,8 +70,6 @@ namespace ZXing.Mobile
       base.OnStop();
       callback = null;
       if (camera == null) return;
-      camera.SetPreviewCallback(null);
-      camera.StopPreview();
       camera.Release();
       camera = null;
     }
