@@ -119,7 +119,7 @@ namespace EvlaNexServer
             M("GET", T + "GetApplicationIdByDomain", (r, u) => db.Sites.FirstOrDefault(s => s.Domain == N(r.Domain))?.ApplicationId);
             M("GET", T + "ScanBarCode", (r, u) => Scan(r, r.Barcode));
             M("POST", T + "ScanBarCodeDetailV2", (r, u) => Scan(r, r.Barcode));
-            M("POST", T + "BatchValidateTickets", (r, u) => (r.Barcodes ?? new string[0]).Select(x => Scan(r, x)).ToList());
+            M("POST", T + "BatchValidateTickets", (r, u) => r.Barcodes.Select(x => Scan(r, x)).ToList());
             M("GET", "api/v1/sites/SearchDomain", (r, u) => db.Sites.Select(s => s.Domain)
                 .Where(d => !string.IsNullOrWhiteSpace(r.Keyword) && d.Contains(r.Keyword.Trim(), StringComparison.OrdinalIgnoreCase)).ToArray());
             app.MapPost("external/validations", async (HttpContext c) =>
@@ -138,8 +138,7 @@ namespace EvlaNexServer
             { e.EventId, e.Title, PriceStartFrom = e.Sections.Min(s => s.TicketPrice), e.ImagePathUrl, e.EventType, e.OpenTicketTransportLateMsg, e.PastCutOffTimeForTodayVehicle }));
             M("GET", K + "GetGAEventDetail", (r, u) =>
             {
-                var e = db.Events.FirstOrDefault(x => x.Times.Any(t => t.EventSectionTimeId == r.EventSectionTimeId));
-                var t = e?.Times.First(x => x.EventSectionTimeId == r.EventSectionTimeId);
+                var (e, t) = db.Events.SelectMany(x => x.Times, (x, t) => (x, t)).FirstOrDefault(p => p.t.EventSectionTimeId == r.EventSectionTimeId);
                 return e == null ? null : new
                 {
                     t.EventSectionTimeId, e.EventId, e.Title, e.MobileDescription, t.DateTime, e.ImagePathUrl, e.EventType, Venue = (string)Venue(e.VenueId)?["Title"], e.VenueId,
@@ -162,7 +161,7 @@ namespace EvlaNexServer
                 var site = ByKey(r);
                 var e = db.Events.FirstOrDefault(x => x.EventType == r.EventType && x.Site == site?.Domain && x.Sections.Any(s => s.Id == r.EventInstanceId));
                 var c = C(r);
-                if (e == null || r.Quantity < 1 || r.OrderIdentifier != null && c?.Site != site) return null;
+                if (e == null || r.OrderIdentifier != null && c?.Site != site) return null;
                 if (c == null) db.Carts.Add((c = new Cart { OrderIdentifier = Guid.NewGuid().ToString("N"), OrderNumber = "EE" + Id(), Site = site }).OrderIdentifier, c);
                 var s = e.Sections.First(x => x.Id == r.EventInstanceId);
                 var i = c.Items.FirstOrDefault(x => x.EventInstanceId == s.Id);
@@ -179,8 +178,7 @@ namespace EvlaNexServer
             {
                 var c = C(r);
                 var i = c?.Items.FirstOrDefault(x => x.OrderItemId == r.OrderItemId);
-                if (i != null && r.Quantity < 1) c.Items.Remove(i);
-                else if (i != null) i.Quantity = Math.Min(r.Quantity, i.Max);
+                if (i != null) i.Quantity = Math.Min(r.Quantity, i.Max);
                 return c;
             });
             M("DELETE", K + "DeleteCartItem", (r, u) => { var c = C(r); c?.Items.RemoveAll(x => x.OrderItemId == r.OrderItemId); return c; });
@@ -193,7 +191,7 @@ namespace EvlaNexServer
             M("GET", K + "GetQRCode", (r, u) => C(r) is Cart c ? Img("order-" + c.OrderNumber) : null);
             bool Send(Cart c, string how, string to)
             {
-                if (c == null || string.IsNullOrWhiteSpace(to)) return false;
+                if (c == null) return false;
                 Console.WriteLine($"{how}: to {to}: order {c.OrderNumber}, {c.Items.Sum(i => i.Quantity)} ticket(s), total {c.GrandTotal:0.00}, {Img("order-" + c.OrderNumber)}");
                 return true;
             }
@@ -204,7 +202,6 @@ namespace EvlaNexServer
                 var s = ByKey(r);
                 if (s == null) return BadKey;
                 if (!found(s)) return F(404, what + " not found");
-                if (string.IsNullOrWhiteSpace(r.MobileNumber + r.Email)) return F(400, "No mobile number or email");
                 Console.WriteLine($"send: {what} to " + $"{r.MobileNumber} {r.Email}".Trim());
                 return Ok;
             }
@@ -214,10 +211,9 @@ namespace EvlaNexServer
 
             M("POST", K + "BatchVerifyAdmit", (r, u) =>
             {
-                var ts = (r.TicketIds ?? new int[0]).Select(id => db.OpenTickets.FirstOrDefault(t => t.TicketId == id)).ToList();
+                var ts = r.TicketIds.Select(id => db.OpenTickets.FirstOrDefault(t => t.TicketId == id)).ToList();
                 if (ts.Count == 0 || ts.Contains(null)) return F(404, "Unknown open ticket");
                 if (ts.Any(t => t.Admitted) || ts.Distinct().Count() < ts.Count) return F(409, "Ticket already admitted");
-                if (ts.Any(t => t.EventId != ts[0].EventId)) return F(400, "Tickets of different events");
                 ts.ForEach(t => t.Admitted = true);
                 var p = new Pass { Id = Id(), Site = ts[0].Site, EventId = ts[0].EventId, Count = ts.Count };
                 db.Passes.Add(p);
@@ -230,7 +226,7 @@ namespace EvlaNexServer
                 return s == null ? BadKey : new
                 {
                     Success = true, ResponseCode = 200, ResponseReason = "OK",
-                    TourGroups = db.Groups.Where(g => g.Site == s && g.EventId == r.EventId && g.TourGroupStatus == r.TourGroupStatus && (r.DepartureDate == null || g.DepartureTime.Date == day))
+                    TourGroups = db.Groups.Where(g => g.Site == s && g.EventId == r.EventId && g.TourGroupStatus == r.TourGroupStatus && g.DepartureTime.Date == day)
                 };
             });
             M("POST", K + "CreateTourGroup", (r, u) =>
@@ -238,7 +234,6 @@ namespace EvlaNexServer
                 var s = ByKey(r);
                 if (s == null) return BadKey;
                 if (!db.Events.Any(e => e.EventType == 2 && e.EventId == r.EventId && e.Site == s.Domain)) return F(404, "Event not found");
-                if (string.IsNullOrWhiteSpace(r.TourGroupTitle)) return F(400, "No title");
                 var g = new Group { TourGroupId = Id(), TourGroupTitle = r.TourGroupTitle, DepartureTime = DateTime.UtcNow, Site = s, EventId = r.EventId };
                 db.Groups.Add(g);
                 return new { Success = true, ResponseCode = 200, ResponseReason = "OK", NewTourGroupId = g.TourGroupId };
@@ -246,12 +241,11 @@ namespace EvlaNexServer
             M("POST", K + "AssignTourPassToTourGroup", (r, u) =>
             {
                 var s = ByKey(r);
-                var p = db.Passes.FirstOrDefault(x => x.Id == r.TourPassId && x.Site == s?.Domain);
-                var g = db.Groups.FirstOrDefault(x => x.TourGroupId == r.TourGroupId && x.Site == s);
                 if (s == null) return BadKey;
+                var p = db.Passes.FirstOrDefault(x => x.Id == r.TourPassId && x.Site == s.Domain);
+                var g = db.Groups.FirstOrDefault(x => x.TourGroupId == r.TourGroupId && x.Site == s);
                 if (p == null || g == null) return F(404, "Tour pass or tour group not found");
                 if (p.Group != 0) return F(409, "Tour pass already in a tour group");
-                if (p.EventId != g.EventId) return F(400, "Tour pass is for another event");
                 if (g.TourGroupStatus != 0) return F(409, "Tour group is not pending");
                 p.Group = g.TourGroupId;
                 g.PassengerCount += p.Count;
@@ -260,20 +254,15 @@ namespace EvlaNexServer
             M("POST", K + "ChangeTourGroupStatus", (r, u) =>
             {
                 var s = ByKey(r);
-                var g = db.Groups.FirstOrDefault(x => x.TourGroupId == r.TourGroupId && x.Site == s);
                 if (s == null) return BadKey;
+                var g = db.Groups.FirstOrDefault(x => x.TourGroupId == r.TourGroupId && x.Site == s);
                 if (g == null) return F(404, "Tour group not found");
-                if (r.TourGroupStatus < g.TourGroupStatus || r.TourGroupStatus > 2) return F(400, "A tour group's status only moves forward");
+                if (r.TourGroupStatus < g.TourGroupStatus) return F(400, "A tour group's status only moves forward");
                 g.TourGroupStatus = r.TourGroupStatus;
                 return Ok;
             });
 
-            M("GET", "TicketPrinter.svc/Print", (r, u) =>
-            {
-                if (string.IsNullOrWhiteSpace(r.TicketId) || string.IsNullOrWhiteSpace(r.TicketUrl)) return false;
-                Console.WriteLine($"printer: ticket {r.TicketId} {r.TicketUrl}");
-                return true;
-            });
+            M("GET", "TicketPrinter.svc/Print", (r, u) => { Console.WriteLine($"printer: ticket {r.TicketId} {r.TicketUrl}"); return true; });
             return app;
         }
     }

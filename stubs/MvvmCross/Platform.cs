@@ -13,7 +13,6 @@ namespace MvvmCross.Platform
     {
         static readonly Dictionary<Type, Func<object>> map = new Dictionary<Type, Func<object>>();
         static void Set(Type t, Func<object> f) { lock (map) map[t] = f; }
-        static bool Can(Type t) { lock (map) return map.ContainsKey(t); }
         static object Get(Type t)
         {
             Func<object> f;
@@ -26,17 +25,12 @@ namespace MvvmCross.Platform
             foreach (var i in ifaces) Set(i, () => l.Value);
         }
         public static T Resolve<T>() => (T)Get(typeof(T));
-        public static bool CanResolve<T>() => Can(typeof(T));
         public static void RegisterSingleton<T>(T o) => Set(typeof(T), () => o);
-        public static void RegisterSingleton<T>(Func<T> f) { var l = new Lazy<T>(f); Set(typeof(T), () => l.Value); }
         public static void LazyConstructAndRegisterSingleton<TInterface, TType>() where TType : TInterface => RegisterLazy(new[] { typeof(TInterface) }, typeof(TType));
-        public static void ConstructAndRegisterSingleton<TInterface, TType>() where TType : TInterface { var o = IocConstruct(typeof(TType)); Set(typeof(TInterface), () => o); }
-        public static void RegisterType<TInterface, TType>() where TType : TInterface => Set(typeof(TInterface), () => IocConstruct(typeof(TType)));
-        public static object IocConstruct(Type type)
+        public static void ConstructAndRegisterSingleton<TInterface, TType>() where TType : TInterface => RegisterSingleton<TInterface>((TType)IocConstruct(typeof(TType)));
+        internal static object IocConstruct(Type type)
         {
-            var c = type.GetConstructors().OrderByDescending(x => x.GetParameters().Length)
-                .FirstOrDefault(x => x.GetParameters().All(p => Can(p.ParameterType)))
-                ?? throw new InvalidOperationException("No constructor of " + type + " can be filled");
+            var c = type.GetConstructors().Single();
             return c.Invoke(c.GetParameters().Select(p => Get(p.ParameterType)).ToArray());
         }
         public static void Trace(string format, params object[] args) => MvxTrace.Trace(format, args);
@@ -77,16 +71,15 @@ namespace MvvmCross.Platform.WeakSubscription
             readonly INotifyPropertyChanged src; readonly string name; readonly WeakReference target; readonly MethodInfo method;
             public Sub(INotifyPropertyChanged s, string n, EventHandler<PropertyChangedEventArgs> h)
             {
-                src = s; name = n; method = h.Method;
-                if (h.Target != null) target = new WeakReference(h.Target);
+                src = s; name = n; method = h.Method; target = new WeakReference(h.Target);
                 src.PropertyChanged += On;
             }
             void On(object s, PropertyChangedEventArgs e)
             {
-                if (!string.IsNullOrEmpty(e.PropertyName) && e.PropertyName != name) return;
-                var t = target?.Target;
-                if (target != null && t == null) Dispose();
-                else ((EventHandler<PropertyChangedEventArgs>)method.CreateDelegate(typeof(EventHandler<PropertyChangedEventArgs>), t))(s, e);
+                if (e.PropertyName != name) return;
+                var t = target.Target;
+                if (t == null) Dispose();
+                else method.Invoke(t, new[] { s, e });
             }
             public void Dispose() => src.PropertyChanged -= On;
         }
@@ -108,21 +101,14 @@ namespace MvvmCross.Platform.Plugins
     public interface IMvxBootstrapAction { void Run(); }
     public class MvxPluginBootstrapAction<T> : IMvxBootstrapAction where T : IMvxPluginLoader, new()
     {
-        public virtual void Run() => new T().EnsureLoaded();
+        public void Run() => new T().EnsureLoaded();
     }
     public static class MvxPluginPlatform
     {
         public static void RegisterPlatformImplementation<TInterface>()
         {
-            var type = AppDomain.CurrentDomain.GetAssemblies().SelectMany(Types)
-                .FirstOrDefault(t => t.IsClass && !t.IsAbstract && typeof(TInterface).IsAssignableFrom(t))
-                ?? throw new InvalidOperationException("No class implements " + typeof(TInterface));
+            var type = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes()).First(t => t.IsClass && typeof(TInterface).IsAssignableFrom(t));
             Mvx.RegisterLazy(new[] { typeof(TInterface) }, type);
-        }
-        static Type[] Types(Assembly a)
-        {
-            try { return a.GetTypes(); }
-            catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); }
         }
     }
 }

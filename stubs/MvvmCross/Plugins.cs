@@ -1,5 +1,4 @@
 // Stands in for the MvvmCross Json, UserInteraction and DeviceInfo plugins' shared parts as EasyEntry calls them.
-using System;
 using System.Threading.Tasks;
 using MvvmCross.Platform;
 using MvvmCross.Platform.Plugins;
@@ -11,13 +10,11 @@ namespace MvvmCross.Plugins.Json
     {
         string SerializeObject(object toSerialise);
         T DeserializeObject<T>(string inputText);
-        object DeserializeObject(Type type, string inputText);
     }
     public class NewtonsoftJsonConverter : IMvxJsonConverter
     {
         public string SerializeObject(object toSerialise) => JsonConvert.SerializeObject(toSerialise);
         public T DeserializeObject<T>(string inputText) => JsonConvert.DeserializeObject<T>(inputText);
-        public object DeserializeObject(Type type, string inputText) => JsonConvert.DeserializeObject(inputText, type);
     }
     public class PluginLoader : IMvxPluginLoader
     {
@@ -27,7 +24,7 @@ namespace MvvmCross.Plugins.Json
 
 namespace Chance.MvvmCross.Plugins.UserInteraction
 {
-    public interface IUserInteraction { Task AlertAsync(string message, string title = "", string okButton = "OK"); }
+    public interface IUserInteraction { Task AlertAsync(string message, string title, string okButton); }
     public class PluginLoader : IMvxPluginLoader
     {
         public void EnsureLoaded() => MvxPluginPlatform.RegisterPlatformImplementation<IUserInteraction>();
