@@ -45,7 +45,6 @@ namespace MvvmCross.Droid.Platform
     {
       Mvx.ConstructAndRegisterSingleton<IMvxViewModelLoader, MvxViewModelLoader>();
       var presenter = CreateViewPresenter();
-      Mvx.RegisterSingleton<IMvxViewPresenter>(presenter);
       Mvx.RegisterSingleton<IMvxViewDispatcher>(new MvxAndroidViewDispatcher(presenter));
       Mvx.RegisterSingleton<IMvxAndroidCurrentTopActivity>(new MvxTopActivity());
       foreach (var t in App.GetTypes().Where(t => !t.IsAbstract && typeof(IMvxBootstrapAction).IsAssignableFrom(t)))
@@ -89,8 +88,6 @@ namespace MvvmCross.Droid.Views
       context.StartActivity(new Intent(context, type).PutExtra(Extra, Mvx.Resolve<IMvxJsonConverter>().SerializeObject(request)));
     }
     public virtual void Close(IMvxViewModel viewModel) => Activities.FirstOrDefault(a => a.ViewModel == viewModel)?.Finish();
-    public virtual void ChangePresentation(MvxPresentationHint hint) { }
-    public virtual void AddPresentationHintHandler<THint>(Func<THint, bool> action) where THint : MvxPresentationHint { }
   }
   class MvxAndroidViewDispatcher : IMvxViewDispatcher
   {
@@ -128,7 +125,6 @@ namespace MvvmCross.Droid.Support.V7.AppCompat
   public class MvxAppCompatActivity : AppCompatActivity, IMvxView
   {
     public IMvxViewModel ViewModel { get; set; }
-    public object DataContext { get => ViewModel; set => ViewModel = (IMvxViewModel)value; }
     protected override void OnCreate(Bundle savedInstanceState)
     {
       ViewModel = Mvx.Resolve<IMvxViewModelLoader>().LoadViewModel(Mvx.Resolve<IMvxJsonConverter>().DeserializeObject<MvxViewModelRequest>(Intent.GetStringExtra(MvxAndroidViewPresenter.Extra)), null);
@@ -153,6 +149,5 @@ namespace MvvmCross.Droid.Support.V4
   public class MvxFragment : Fragment, IMvxView
   {
     public IMvxViewModel ViewModel { get; set; }
-    public object DataContext { get => ViewModel; set => ViewModel = (IMvxViewModel)value; }
   }
 }
