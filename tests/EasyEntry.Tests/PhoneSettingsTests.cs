@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
 using Xunit;
 
 namespace EasyEntry.Tests
@@ -81,6 +84,19 @@ namespace EasyEntry.Tests
             Assert.DoesNotContain("txtViewAgreement", s[1]);
             Assert.StartsWith("MainView", s[2]);
             Assert.StartsWith("MainView", s[3]);
+        }
+
+        [Fact]
+        public void SaveFromMenuWhenTheStoredCameraIsGoneTakesTheDevicesCamera()
+        {
+            var phone = new Phone(server.BaseUrl);
+            // Settings stored with a camera id that this phone doesn't have.
+            var settings = "{\"ServerUrl\":\"demo.ticketing.example\",\"ApplicationId\":\"demo-app\",\"Camera\":\"7\"}";
+            File.WriteAllText(Path.Combine(phone.Data, "com.evlanex.easyentry_preferences.json"),
+                JsonSerializer.Serialize(new Dictionary<string, string> { ["settings"] = settings }));
+            var s = Screens(phone, "", "menu action_settings", "click btnSave", "screen");
+            Assert.StartsWith("MainView", s[1]);
+            Assert.Contains("camera 0 back", s[1]);
         }
 
         [Theory]

@@ -198,7 +198,7 @@ namespace EasyEntry.Core.ViewModels
                 ShowAdvancedOptions = settings.ShowAdvancedOptions;
                 DeviceName = settings.DeviceName ?? PlatformService.GetDeviceNameComputed();
                 
-                if (string.IsNullOrWhiteSpace(settings.Camera))
+                if (string.IsNullOrWhiteSpace(settings.Camera) || !Cameras.Any(c => c.Id == settings.Camera))
                 {
                     settings.Camera = PlatformService.GetBestCameraId();
                 }
