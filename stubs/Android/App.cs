@@ -217,6 +217,7 @@ namespace Android.Support.V4.App
     public virtual void OnViewCreated(View view, Bundle savedInstanceState) { }
     public virtual void OnStart() { }
     public virtual void OnStop() { }
+    public virtual void OnDestroyView() { }
     internal void MoveTo(int t)
     {
       if (S < 1 && t >= 1)
@@ -228,7 +229,7 @@ namespace Android.Support.V4.App
       }
       if (S < 2 && t >= 2) { Child?.Exec(); OnStart(); S = 2; Child?.Move(2); }
       if (S > 1 && t < 2) { Child?.Move(1); OnStop(); S = 1; }
-      if (S > 0 && t < 1) { Child?.Move(0); (View?.Parent as ViewGroup)?.RemoveView(View); View = null; S = 0; }
+      if (S > 0 && t < 1) { Child?.Move(0); OnDestroyView(); (View?.Parent as ViewGroup)?.RemoveView(View); View = null; S = 0; }
       Device.Dirty = true;
     }
   }

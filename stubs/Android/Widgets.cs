@@ -164,6 +164,7 @@ namespace Android.Media
   {
     public AudioTrack(Stream type, int rate, ChannelOut channels, Encoding format, int bufferSize, AudioTrackMode mode) { }
     public void Play() { }
+    public void Release() { }
     public int Write(byte[] data, int offset, int size) { Device.Print($"sound: {size} bytes"); return size; }
   }
 }

@@ -16,6 +16,7 @@ namespace EasyEntry.Droid.Services
     BaseMediaService
   {
     byte[] buffer;
+    AudioTrack track;
 
     protected override void PlaySound(Stream s)
     {
@@ -27,7 +28,14 @@ namespace EasyEntry.Droid.Services
 
       // The bytes are played as raw 44.1 kHz stereo 16-bit PCM with no header parsing, so any
       // header in the data is played as sound too.
-      var track = new AudioTrack(
+      // The previous sound's track is released before the next one is made, so one track at most
+      // stays open.
+      if (this.track != null)
+      {
+        this.track.Release();
+      }
+
+      this.track = new AudioTrack(
           // Stream type
           Android.Media.Stream.Music,
           // Frequency

@@ -1,9 +1,9 @@
 /*
  * The main activity. It acts as the presenter for the scan, validation and validated view models
  * by swapping a matching fragment into its content panel. It registers itself with
- * AppViewPresenter when constructed. A fragment swap that throws is logged, and the next OnResume
- * shows the scan view model instead. The settings menu item runs the main view model's settings
- * command.
+ * AppViewPresenter when constructed and unregisters when destroyed. A fragment swap that throws
+ * is logged, and the next OnResume shows the scan view model instead. The settings menu item runs
+ * the main view model's settings command.
  */
 namespace EasyEntry.Droid.Views
 {
@@ -138,6 +138,12 @@ namespace EasyEntry.Droid.Views
         // here.
         Mvx.Resolve<IMvxViewDispatcher>().ShowViewModel(new MvxViewModelRequest(typeof(ScanTicketViewModel), null, null, null));
       }
+    }
+
+    protected override void OnDestroy()
+    {
+      base.OnDestroy();
+      RegisterAsViewPresenter(false);
     }
 
     public override bool OnCreateOptionsMenu(IMenu menu)

@@ -63,6 +63,7 @@ namespace EasyEntry.Droid.Views
 				}
 			} catch (OperationCanceledException ex) {
 				Console.WriteLine ("OnTxtViewDomainTextChanged - Cancelled for {0}", enteredDomain ?? "{null}");
+				return;
 			} catch (Exception ex) {
 				Console.WriteLine ("OnTxtViewDomainTextChanged - error");
 			}

@@ -30,5 +30,13 @@ namespace EasyEntry.Droid.Views
 			base.OnViewCreated (view, savedInstanceState);
 			_busyIndicator = new BusyIndicator ((ViewGroup)view, (BaseViewModel)this.ViewModel);
 		}
+
+		public override void OnDestroyView ()
+		{
+			base.OnDestroyView ();
+			if (_busyIndicator != null) {
+				_busyIndicator.OnDestroy ();
+			}
+		}
 	}
 }
