@@ -66,7 +66,7 @@ namespace EvlaNex.Api
 
 			url = CreateRequestUrl(url, parameters);
 
-			var httpClient = new HttpClient
+			using var httpClient = new HttpClient
 			{
 				BaseAddress = BaseUrl,
 			};
@@ -105,7 +105,10 @@ namespace EvlaNex.Api
 
 			ct.Value.ThrowIfCancellationRequested();
 
-			return JsonConvert.DeserializeObject<T>(await response.Content.ReadAsStringAsync());
+			using (response)
+			{
+				return JsonConvert.DeserializeObject<T>(await response.Content.ReadAsStringAsync());
+			}
 		}
 
 		protected string CreateRequestUrl(string url, object parameters)

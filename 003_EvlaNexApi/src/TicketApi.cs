@@ -51,12 +51,12 @@ namespace EvlaNex.Api
 
 			var content = new FormUrlEncodedContent(obj);
 
-			var httpClient = new HttpClient();
+			using var httpClient = new HttpClient();
 			httpClient.DefaultRequestHeaders
 				.Accept
 				.Add(new MediaTypeWithQualityHeaderValue("application/x-www-form-urlencoded"));
 			
-			await httpClient.PostAsync(externalValidationUrl, content);
+			using var response = await httpClient.PostAsync(externalValidationUrl, content);
 		}
 
 		public Task<TicketValidation> ScanBarCodeDetail(
