@@ -44,27 +44,27 @@ namespace EasyEntry.Droid.Views
 		/// <summary>
 		/// Listen for domainId authomplete text changed event
 		/// </summary>
-		CancellationTokenSource tcsSearchDomain;
+		CancellationTokenSource ctsSearchDomain;
 		async void OnTxtViewDomainTextChanged (object sender, Android.Text.TextChangedEventArgs e)
 		{
 			string enteredDomain = null;
 			string[] domains = null;
 			var txtViewDomain = FindViewById<AutoCompleteTextView> (Resource.Id.txtViewDomain);
 			try {
-				if (tcsSearchDomain != null)
-					tcsSearchDomain.Cancel ();
-				tcsSearchDomain = new CancellationTokenSource ();
+				if (ctsSearchDomain != null)
+					ctsSearchDomain.Cancel ();
+				ctsSearchDomain = new CancellationTokenSource ();
 
 				Console.WriteLine ("OnTxtViewDomainTextChanged - Text Changed {0}", txtViewDomain.Text);
 				if (!string.IsNullOrWhiteSpace (txtViewDomain.Text)) {
 					enteredDomain = txtViewDomain.Text;
-					domains = await Mvx.Resolve<ITicketService> ().SearchDomain (enteredDomain, tcsSearchDomain.Token);
+					domains = await Mvx.Resolve<ITicketService> ().SearchDomain (enteredDomain, ctsSearchDomain.Token);
 					Console.WriteLine ("OnTxtViewDomainTextChanged - domains obtained {0} for {1}", domains != null ? domains.Length.ToString () : "", enteredDomain);
 				}
-			} catch (OperationCanceledException ex) {
+			} catch (OperationCanceledException) {
 				Console.WriteLine ("OnTxtViewDomainTextChanged - Cancelled for {0}", enteredDomain ?? "{null}");
 				return;
-			} catch (Exception ex) {
+			} catch (Exception) {
 				Console.WriteLine ("OnTxtViewDomainTextChanged - error");
 			}
 
@@ -121,7 +121,7 @@ namespace EasyEntry.Droid.Views
 		void OnKeyboardAction (object sender, TextView.EditorActionEventArgs e)
 		{
 			// check for "done"
-			if (e.ActionId == (ImeAction)Android.Views.InputMethods.ImeAction.Done) {
+			if (e.ActionId == ImeAction.Done) {
 				this.HideKeyboard ();
 				this.ViewModel.SaveCommand.Execute ();
 			}
