@@ -114,9 +114,8 @@ namespace EasyEntry.Droid.Helpers
 
             if (_previewSize != null)
             {
-                int previewWidth, previewHeight;
-                previewWidth = previewHeight = _previewSize.Width;
-                previewHeight = _previewSize.Height;
+                var previewWidth = _previewSize.Width;
+                var previewHeight = _previewSize.Height;
                 // Same ratio test as in OnMeasure, so the layout agrees with the measured size.
                 if (width * previewHeight > height * previewWidth)
                 {
@@ -167,7 +166,7 @@ namespace EasyEntry.Droid.Helpers
             {
                 var ratio = (double)size.Width / size.Height;
                 if (Math.Abs(ratio - targetRatio) > 0.1) continue;
-                if (!(Math.Abs(size.Height - targetHeight) < minDiff)) continue;
+                if (Math.Abs(size.Height - targetHeight) >= minDiff) continue;
                 optimalSize = size;
                 minDiff = Math.Abs(size.Height - targetHeight);
             }
