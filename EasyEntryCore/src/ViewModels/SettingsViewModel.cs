@@ -263,8 +263,7 @@ namespace EasyEntry.Core.ViewModels
 
         private static bool IsValidUrl(string url)
         {
-            Uri dummy;
-            return Uri.TryCreate(url, UriKind.Absolute, out dummy);
+            return Uri.TryCreate(url, UriKind.Absolute, out _);
         }
     }
 }

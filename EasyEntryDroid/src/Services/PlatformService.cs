@@ -27,7 +27,7 @@ namespace EasyEntry.Droid.Services
     {
       get
       {
-        return (Application.Context.PackageManager.GetPackageInfo(Application.Context.PackageName, 0).VersionName).ToString();
+        return Application.Context.PackageManager.GetPackageInfo(Application.Context.PackageName, 0).VersionName;
       }
     }
 

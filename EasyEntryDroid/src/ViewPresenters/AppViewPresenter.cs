@@ -57,7 +57,7 @@ namespace EasyEntry.Droid.ViewPresenters
       {
         var currentTopActivity = MvvmCross.Platform.Mvx.Resolve<IMvxAndroidCurrentTopActivity>().Activity;
 
-        if ((currentTopActivity.GetType() == typeof(SettingsView)))
+        if (currentTopActivity.GetType() == typeof(SettingsView))
         {
           currentTopActivity.Finish();
         }
