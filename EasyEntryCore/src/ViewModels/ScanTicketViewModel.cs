@@ -11,12 +11,12 @@ namespace EasyEntry.Core.ViewModels
 
         public void Init()
         {
-           Readbarcode();
+           ReadBarcode();
         }
 
-        private async void Readbarcode()
+        private async void ReadBarcode()
         {
-            Mvx.Trace("Readbarcode in VM started");
+            Mvx.Trace("ReadBarcode in VM started");
             var barcodeReaderService = Mvx.Resolve<IBarcodeReaderService>();
             var barcode = await barcodeReaderService.ReadBarcodeAsync();
 
